@@ -1,0 +1,23 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class InventoryDisplayer : MonoBehaviour
+{
+    public Inventory inventory;
+    public Text rupeeText;
+    public Text keyText;
+    public Text orbText;
+    public Text bombText;
+    // Update is called once per frame
+    void Update()
+    {
+        if (inventory == null)
+        {
+            return;
+        }
+        rupeeText.text = inventory.GetRupees().ToString();
+        keyText.text = inventory.GetKeys().ToString();
+        // orbText shows the bomb count, and bombText is never written here.
+        orbText.text = inventory.GetBombs().ToString();
+    }
+}
