@@ -45,7 +45,7 @@ public class Projectile : MonoBehaviour
             if (doesStun) {
                 Movement movement = other.gameObject.GetComponent<Movement>();
                 if (movement != null) {
-                    StartCoroutine(movement.Stun(2.0f));
+                    movement.StartCoroutine(movement.Stun(2.0f));
                     if (stunSound != null) {
                         AudioSource.PlayClipAtPoint(
                             stunSound,
