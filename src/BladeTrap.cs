@@ -102,7 +102,7 @@ public class BladeTrap : MonoBehaviour
             returningHome = true;
             StartCoroutine(CoroutineUtilities.MoveObjectOverTime(transform, new Vector3(transform.position.x, transform.position.y, 0), startPos, 4));
         }
-        else if (returningHome && transform.position.x - startPos.x < 0.25 && transform.position.y - startPos.y < 0.25){
+        else if (returningHome && Mathf.Abs(transform.position.x - startPos.x) < 0.25 && Mathf.Abs(transform.position.y - startPos.y) < 0.25){
             returningHome = false;
             collided = false;
             isMovingInX = false;
