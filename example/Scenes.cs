@@ -405,6 +405,63 @@ public static class Scenes
     {
         var camera = MainCamera(8, 5.5f);
         camera.AddComponent<AudioSource>();
+        var conductor = Make("Conductor", 0, 0).AddComponent<Conductor>();
+        conductor.song = AudioClip.Create("song", 4 * 44100, 1, 44100, false);
+        conductor.songBpm = 120;
+        Room(0, 0, false, false, false, false);
+
+        var prefabs = Make("Prefabs", 0, 0);
+        prefabs.SetActive(false);
+        var note = Projectile("note", prefabs.transform, "Player");
+
+        var player = Show(Make("Player", 7.5f, 5.5f, null, "Player", "Player"), "player");
+        player.AddComponent<Rigidbody2D>();
+        Box(player, 0.8f, 0.8f);
+        player.AddComponent<Animator>();
+        player.AddComponent<DanceMovement>();
+        var control = player.AddComponent<DancePlayerControl>();
+        var health = AddHealth(player, 3);
+
+        DanceEnemy("Skeleton", 3.5f, 8.5f);
+        DanceEnemy("Skeleton", 11.5f, 2.5f);
+
+        var beatBlock = Show(Make("BeatBlock", 12.5f, 8.5f), "beat_block");
+        beatBlock.AddComponent<Animator>();
+        beatBlock.AddComponent<BeatBlock>();
+
+        var firer = Show(Make("Firer", 13.5f, 9.5f), "firer").AddComponent<FirerControl>();
+        firer.beatsToWait = 4;
+        firer.numDelayBeats = 2;
+        Set(firer, "directionToFire", Vector2.left);
+        Set(firer, "projectile", note);
+
+        var hud = new GameObject("HUD", typeof(RectTransform));
+        Hearts(hud.transform, health, 3);
+        var display = new GameObject("BeatDisplayer", typeof(RectTransform));
+        display.GetComponent<RectTransform>().sizeDelta = new Vector2(400, 40);
+        Make("BeatHead", 0, 0, display.transform).AddComponent<Image>().sprite = new Sprite("beat_head");
+        foreach (string side in new[] { "BeatMarkerLeft", "BeatMarkerRight" })
+        {
+            var marker = new GameObject(side, typeof(RectTransform));
+            marker.transform.SetParent(display.transform);
+            marker.AddComponent<Rigidbody2D>();
+            marker.AddComponent<Image>().sprite = new Sprite("beat_marker");
+        }
+        var beatDisplayer = display.AddComponent<BeatDisplayer>();
+        Set(beatDisplayer, "playerControl", control);
+        Set(beatDisplayer, "missText", Label("MissText", 0, -1, display.transform, ""));
+
         Cheats();
+    }
+
+    static void DanceEnemy(string name, float x, float y)
+    {
+        var enemy = Show(Make(name, x, y, null, "Enemy", "Enemy"), name.ToLower());
+        enemy.AddComponent<Rigidbody2D>();
+        Box(enemy, 0.8f, 0.8f);
+        enemy.AddComponent<Animator>();
+        enemy.AddComponent<DanceMovement>();
+        enemy.AddComponent<DanceEnemyControl>();
+        AddHealth(enemy, 2);
     }
 }
