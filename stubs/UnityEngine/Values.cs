@@ -82,7 +82,7 @@ namespace UnityEngine
 
     public struct Quaternion
     {
-        public float eulerZ;
+        internal float eulerZ;
 
         public static Quaternion identity { get { return new Quaternion(); } }
 
