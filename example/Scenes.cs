@@ -222,7 +222,7 @@ public static class Scenes
         Pickup("Heart Refill", 5, 8);
         Pickup("Bow", 6, 8);
         Pickup("Bomb", 10, 8);
-        var dummy = Enemy("Moblin", 12, 3, null, 3);
+        var dummy = Enemy("Brute", 12, 3, null, 3);
         var loot = dummy.AddComponent<DropsLoot>();
         loot.heartPickup = heartDrop;
         loot.rupeePickup = rupeeDrop;
@@ -235,15 +235,15 @@ public static class Scenes
         Transitions(15.75f, 5.5f, 16.25f, 5.5f, 'r', 'l', true);
 
         // R1: wandering enemies, one throwing a boomerang and one firing three ways.
-        Enemy("Octorok", 20, 8, null, 2).AddComponent<EnemyControl>();
-        var thrower = Enemy("Goriya", 28, 3, null, 2);
+        Enemy("Walker", 20, 8, null, 2).AddComponent<EnemyControl>();
+        var thrower = Enemy("Thrower", 28, 3, null, 2);
         var throwerWeapons = thrower.AddComponent<Weapons>();
         throwerWeapons.startingPrimaryWeapons = new List<string> { "Boomerang" };
         throwerWeapons.startingAltWeapons = new List<string>();
         throwerWeapons.targetTag = "Player";
         Set(throwerWeapons, "boomerangProjectile", boomerang);
         thrower.AddComponent<EnemyControl>();
-        var firer = Enemy("Zora", 28, 8, null, 2);
+        var firer = Enemy("Spitter", 28, 8, null, 2);
         var firerWeapons = firer.AddComponent<Weapons>();
         firerWeapons.startingPrimaryWeapons = new List<string> { "Fireball" };
         firerWeapons.startingAltWeapons = new List<string>();
@@ -279,8 +279,8 @@ public static class Scenes
         // R4: the door to R5 stays locked until the enemies under the room are dead.
         var enemyDoor = Door("EnemyDoor", 47.5f, 16.5f, true, true, false);
         var lockedRoom = Make("EnemyRoom", 32, 11);
-        Enemy("Stalfos", 38, 17, lockedRoom.transform, 1).AddComponent<EnemyControl>();
-        Enemy("Stalfos", 42, 14, lockedRoom.transform, 1).AddComponent<EnemyControl>();
+        Enemy("Guard", 38, 17, lockedRoom.transform, 1).AddComponent<EnemyControl>();
+        Enemy("Guard", 42, 14, lockedRoom.transform, 1).AddComponent<EnemyControl>();
         Set(lockedRoom.AddComponent<EnemyLockedRoom>(), "targetUnlockObject", enemyDoor.gameObject);
         Transitions(47.75f, 16.5f, 48.25f, 16.5f, 'r', 'l', true);
 

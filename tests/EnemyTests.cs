@@ -25,24 +25,24 @@ public class EnemyTests
     public void WanderingEnemiesWalkRestTurnAtWallsAndHurtOnContact()
     {
         Ready();
-        var octorok = Play.Find("Octorok");
+        var walker = Play.Find("Walker");
         var positions = new List<Vector3>();
         for (int i = 0; i < 100; i++)
         {
             Play.Run(5);
-            positions.Add(octorok.transform.position);
+            positions.Add(walker.transform.position);
         }
         Assert.True(positions.Zip(positions.Skip(1), (a, b) => a == b).Count(same => same) > 5);
         Assert.True(positions.Select(p => p.x).Distinct().Count() > 5);
         Assert.True(positions.All(p => p.x > 16.5f && p.x < 31.5f && p.y > 0.5f && p.y < 10.5f));
 
-        Play.Teleport("Octorok", 17.5f, 5);
-        var movement = octorok.GetComponent<Movement>();
+        Play.Teleport("Walker", 17.5f, 5);
+        var movement = walker.GetComponent<Movement>();
         movement.SetFacing(Vector2.left);
         Play.Run(30);
         Assert.NotEqual(Vector2.left, movement.GetFacing());
 
-        Play.Teleport("Player", At("Octorok").x + 0.8f, At("Octorok").y);
+        Play.Teleport("Player", At("Walker").x + 0.8f, At("Walker").y);
         Play.Run(2);
         Assert.Equal(2.5f, Play.Get<Health>("Player").health);
     }
@@ -51,7 +51,7 @@ public class EnemyTests
     public void EnemyFacingSnapsToFourDirectionsOrEightWithAngles()
     {
         Ready();
-        var control = Play.Get<EnemyControl>("Octorok");
+        var control = Play.Get<EnemyControl>("Walker");
         control.moveDurationMin = control.moveDurationMax = control.restDurationMin = control.restDurationMax = 0.01f;
         foreach (bool angles in new[] { false, true })
         {
@@ -60,7 +60,7 @@ public class EnemyTests
             for (int i = 0; i < 300; i++)
             {
                 Play.Run(2);
-                Vector2 f = Play.Get<Movement>("Octorok").GetFacing();
+                Vector2 f = Play.Get<Movement>("Walker").GetFacing();
                 Assert.True(System.Math.Abs(f.magnitude - 1) < 0.001f);
                 Assert.True(f.x == 0 || f.y == 0 || angles);
                 seen.Add(new Vector2(Mathf.Round(f.x * 10), Mathf.Round(f.y * 10)));
@@ -106,7 +106,7 @@ public class EnemyTests
         {
             log = Play.Logged(1);
         }
-        var shots = All("fireball").Where(f => Vector2.Distance(f.transform.position, At("Zora")) < 0.5f).ToList();
+        var shots = All("fireball").Where(f => Vector2.Distance(f.transform.position, At("Spitter")) < 0.5f).ToList();
         Assert.Equal(3, shots.Count);
         Assert.All(shots, s => Assert.True(s.GetComponent<Rigidbody2D>().velocity.x < 0));
         Assert.Equal(3, shots.Select(s => s.GetComponent<Rigidbody2D>().velocity.y).Distinct().Count());

@@ -68,10 +68,10 @@ public class PickupAndHealthTests
     {
         Play.Load("Dungeon");
         Play.Run(1);
-        Play.Get<Health>("Moblin").AlterHealth(-3);
-        Assert.Contains("Moblin (12, 3) moblin Die", Play.Screen());
+        Play.Get<Health>("Brute").AlterHealth(-3);
+        Assert.Contains("Brute (12, 3) brute Die", Play.Screen());
         Play.Run(26);
-        Assert.Null(Play.Find("Moblin"));
+        Assert.Null(Play.Find("Brute"));
         Assert.Equal(4, Object.FindObjectsOfType<SpriteRenderer>().Count(r => r.name == "poof"));
         Play.Run(20);
         Assert.Null(Play.Find("poof"));

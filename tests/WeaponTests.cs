@@ -9,8 +9,8 @@ public class WeaponTests
         return Object.FindObjectsOfType<SpriteRenderer>().Count(r => r.name == name);
     }
 
-    // Loads the dungeon, waits out the banner and walks right to (10.5, 3), facing the Moblin at (12, 3).
-    static void FaceMoblin()
+    // Loads the dungeon, waits out the banner and walks right to (10.5, 3), facing the Brute at (12, 3).
+    static void FaceBrute()
     {
         Play.Load("Dungeon");
         Play.Run(60);
@@ -21,11 +21,11 @@ public class WeaponTests
     [Fact]
     public void SwordHurtsTheEnemyInFrontAndKnocksItBack()
     {
-        FaceMoblin();
+        FaceBrute();
         Play.Run(1, KeyCode.X);
         Play.Run(20);
-        Assert.Equal(2, Play.Get<Health>("Moblin").health);
-        Assert.True(Play.Find("Moblin").transform.position.x > 14);
+        Assert.Equal(2, Play.Get<Health>("Brute").health);
+        Assert.True(Play.Find("Brute").transform.position.x > 14);
         Assert.Equal(0, Count("sword_beam"));
     }
 
@@ -53,22 +53,22 @@ public class WeaponTests
     [Fact]
     public void BoomerangGoesOutComesBackAndStunsTheEnemy()
     {
-        FaceMoblin();
+        FaceBrute();
         Assert.Equal("Bomb", Play.Get<Weapons>("Player").GetAltWeapon());
         Play.Run(1, KeyCode.Space);
         Assert.Equal("Boomerang", Play.Get<Weapons>("Player").GetAltWeapon());
         Play.Run(1);
         Play.Run(1, KeyCode.Z);
-        Assert.Equal(1, Count("boomerang") - Count("goriya"));
+        Assert.Equal(1, Count("boomerang") - Count("thrower"));
         Play.Run(5);
         Assert.True(Play.Find("boomerang").transform.position.x > 10.6f);
-        Assert.False(Play.Get<Movement>("Moblin").canMove);
+        Assert.False(Play.Get<Movement>("Brute").canMove);
         Play.Run(75);
         Assert.False(Play.Get<Weapons>("Player").boomerangIsThrown);
-        Assert.Equal(2, Play.Get<Health>("Moblin").health);
-        Assert.False(Play.Get<Movement>("Moblin").canMove);
+        Assert.Equal(2, Play.Get<Health>("Brute").health);
+        Assert.False(Play.Get<Movement>("Brute").canMove);
         Play.Run(30);
-        Assert.True(Play.Get<Movement>("Moblin").canMove);
+        Assert.True(Play.Get<Movement>("Brute").canMove);
         Play.Run(1);
         Play.Run(1, KeyCode.Space);
         Assert.Equal("Bomb", Play.Get<Weapons>("Player").GetAltWeapon());
@@ -77,7 +77,7 @@ public class WeaponTests
     [Fact]
     public void BowFiresAfterItsPickupOnlyWhileRupeesLast()
     {
-        FaceMoblin();
+        FaceBrute();
         var weapons = Play.Get<Weapons>("Player");
         Play.Run(1, KeyCode.Space);
         Play.Run(1, KeyCode.Space);
@@ -88,7 +88,7 @@ public class WeaponTests
         Assert.Equal(1, Count("arrow"));
         Assert.Equal(0, Play.Get<Inventory>("Player").GetRupees());
         Play.Run(20);
-        Assert.Equal(2, Play.Get<Health>("Moblin").health);
+        Assert.Equal(2, Play.Get<Health>("Brute").health);
         Play.Run(1, KeyCode.Z);
         Assert.Equal(0, Count("arrow"));
     }
@@ -120,17 +120,17 @@ public class WeaponTests
         Play.Load("Dungeon");
         Play.Run(60);
         Play.Run(1, KeyCode.Alpha1);
-        var moblin = Play.Get<Health>("Moblin");
-        moblin.maxHealth = moblin.health = 20;
+        var brute = Play.Get<Health>("Brute");
+        brute.maxHealth = brute.health = 20;
         float[,] cases = { { 0.5f, 7.5f }, { 1.1f, 2 }, { 1.2f, 1.5f }, { 1.5f, 1 }, { 1.9f, 0.5f } };
         for (int i = 0; i < cases.GetLength(0); i++)
         {
-            float before = moblin.health;
+            float before = brute.health;
             Play.Run(1, KeyCode.Z);
             Play.Run(95);
-            Play.Teleport("Moblin", 8 + cases[i, 0], 3);
+            Play.Teleport("Brute", 8 + cases[i, 0], 3);
             Play.Run(10);
-            Assert.Equal(cases[i, 1], before - moblin.health, 3);
+            Assert.Equal(cases[i, 1], before - brute.health, 3);
         }
         Assert.Equal(3, Play.Get<Health>("Player").health);
     }
