@@ -236,21 +236,8 @@ public static class Scenes
 
         // R1: wandering enemies, one throwing a boomerang and one firing three ways.
         Enemy("Walker", 20, 8, null, 2).AddComponent<EnemyControl>();
-        var thrower = Enemy("Thrower", 28, 3, null, 2);
-        var throwerWeapons = thrower.AddComponent<Weapons>();
-        throwerWeapons.startingPrimaryWeapons = new List<string> { "Boomerang" };
-        throwerWeapons.startingAltWeapons = new List<string>();
-        throwerWeapons.targetTag = "Player";
-        Set(throwerWeapons, "boomerangProjectile", boomerang);
-        thrower.AddComponent<EnemyControl>();
-        var firer = Enemy("Spitter", 28, 8, null, 2);
-        var firerWeapons = firer.AddComponent<Weapons>();
-        firerWeapons.startingPrimaryWeapons = new List<string> { "Fireball" };
-        firerWeapons.startingAltWeapons = new List<string>();
-        firerWeapons.targetTag = "Player";
-        Set(firerWeapons, "aquamentusProjectile", fireball);
-        Set(firerWeapons, "aquamentusProjectileSpeed", 3f);
-        firer.AddComponent<EnemyControl>();
+        ArmedEnemy("Thrower", 28, 3, "Boomerang", "boomerangProjectile", boomerang);
+        Set(ArmedEnemy("Spitter", 28, 8, "Fireball", "aquamentusProjectile", fireball), "aquamentusProjectileSpeed", 3f);
         Transitions(31.75f, 5.5f, 32.25f, 5.5f, 'r', 'l', true);
 
         // R2: the Wallmaster and the stairs to R6.
@@ -347,6 +334,19 @@ public static class Scenes
         enemy.AddComponent<Movement>().speed = 2;
         AddHealth(enemy, maxHealth);
         return enemy;
+    }
+
+    // A wandering enemy whose Weapons fire its one primary weapon at the player.
+    static Weapons ArmedEnemy(string name, float x, float y, string weapon, string prefabField, GameObject prefab)
+    {
+        var enemy = Enemy(name, x, y, null, 2);
+        var weapons = enemy.AddComponent<Weapons>();
+        weapons.startingPrimaryWeapons = new List<string> { weapon };
+        weapons.startingAltWeapons = new List<string>();
+        weapons.targetTag = "Player";
+        Set(weapons, prefabField, prefab);
+        enemy.AddComponent<EnemyControl>();
+        return weapons;
     }
 
     static BladeTrap BladeTrap(float x, float y, bool isLeft, bool isTop)

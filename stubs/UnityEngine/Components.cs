@@ -6,14 +6,14 @@ namespace UnityEngine
 {
     public class Camera : Behaviour
     {
-        public float orthographicSize = 5.5f;
+        internal float orthographicSize = 5.5f;
 
         public static Camera main
         {
             get { return Engine.components.OfType<Camera>().FirstOrDefault(c => c.isActiveAndEnabled && c.CompareTag("MainCamera")); }
         }
 
-        public float aspect { get { return 1024f / 704f; } }
+        internal float aspect { get { return 1024f / 704f; } }
 
         public Vector3 WorldToViewportPoint(Vector3 position)
         {

@@ -179,8 +179,8 @@ namespace UnityEngine
                 DestroyComponent(c);
             }
             go.destroyed = true;
-            if (go.transform.parent != null) {
-                go.transform.parent.children.Remove(go.transform);
+            if (go.transform.parentTransform != null) {
+                go.transform.parentTransform.children.Remove(go.transform);
             }
         }
 
@@ -209,7 +209,7 @@ namespace UnityEngine
             Scene scene = SceneManager.pending.Value;
             SceneManager.pending = null;
             foreach (GameObject go in objects.ToList()) {
-                if (go.transform.parent == null) {
+                if (go.transform.parentTransform == null) {
                     DestroyObject(go);
                 }
             }

@@ -55,7 +55,6 @@ namespace UnityEngine
                 }
             }
             copy.transform.localPosition = position;
-            copy.transform.rotation = rotation;
             copy.SendEnableToSubtree();
             return copy;
         }
@@ -65,7 +64,7 @@ namespace UnityEngine
             var copy = new GameObject(source.name, source.transform is RectTransform ? new[] { typeof(RectTransform) } : new Type[0]);
             copy.tag = source.tag;
             copy.layer = source.layer;
-            copy.active = source.activeSelf;
+            copy.active = source.active;
             map[source] = copy;
             map[source.transform] = copy.transform;
             if (parent != null) {
@@ -88,7 +87,7 @@ namespace UnityEngine
         {
             for (Type t = source.GetType(); t != typeof(Object); t = t.BaseType) {
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) {
-                    if (f.IsNotSerialized) {
+                    if (f.IsDefined(typeof(NonSerializedAttribute), false)) {
                         continue;
                     }
                     object value = f.GetValue(source);
@@ -144,11 +143,9 @@ namespace UnityEngine
             return Engine.objects.FirstOrDefault(o => o.name == name && o.activeInHierarchy);
         }
 
-        public bool activeSelf { get { return active; } }
-
         public bool activeInHierarchy
         {
-            get { return active && !destroyed && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); }
+            get { return active && !destroyed && (transform.parentTransform == null || transform.parentTransform.gameObject.activeInHierarchy); }
         }
 
         public bool CompareTag(string otherTag) { return tag == otherTag; }
@@ -188,7 +185,7 @@ namespace UnityEngine
 
         public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
 
-        public Component AddComponent(Type type)
+        internal Component AddComponent(Type type)
         {
             Component c = Attach((Component)Activator.CreateInstance(type));
             if (c is Behaviour b && b.isActiveAndEnabled) {
@@ -219,8 +216,7 @@ namespace UnityEngine
 
         public GameObject gameObject { get { return owner; } }
         public Transform transform { get { return owner.transform; } }
-        public override string name { get { return owner.name; } set { owner.name = value; } }
-        public string tag { get { return owner.tag; } set { owner.tag = value; } }
+        public override string name { get { return owner.name; } }
 
         public bool CompareTag(string otherTag) { return owner.tag == otherTag; }
         public T GetComponent<T>() { return owner.GetComponent<T>(); }
@@ -246,7 +242,7 @@ namespace UnityEngine
             }
         }
 
-        public bool isActiveAndEnabled { get { return isEnabled && !destroyed && owner != null && owner.activeInHierarchy; } }
+        internal bool isActiveAndEnabled { get { return isEnabled && !destroyed && owner != null && owner.activeInHierarchy; } }
 
         internal void SendEnabled(bool value)
         {
@@ -266,7 +262,6 @@ namespace UnityEngine
         [NonSerialized] internal List<Transform> children = new List<Transform>();
         public Vector3 localPosition;
         public Vector3 localScale = Vector3.one;
-        public Quaternion rotation = Quaternion.identity;
 
         // No rotation or scale in the hierarchy: a child's position is its parent's plus its own.
         public Vector3 position
@@ -274,8 +269,6 @@ namespace UnityEngine
             get { return parentTransform == null ? localPosition : parentTransform.position + localPosition; }
             set { localPosition = parentTransform == null ? value : value - parentTransform.position; }
         }
-
-        public Transform parent { get { return parentTransform; } set { SetParent(value); } }
 
         public void SetParent(Transform newParent)
         {

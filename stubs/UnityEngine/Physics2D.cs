@@ -37,15 +37,15 @@ namespace UnityEngine
 
     public class Collision2D
     {
-        public Collider2D collider { get; internal set; }
+        internal Collider2D collider;
+
         public GameObject gameObject { get { return collider.gameObject; } }
     }
 
     public struct RaycastHit2D
     {
         public Collider2D collider { get; internal set; }
-        public Vector2 point { get; internal set; }
-        public float distance { get; internal set; }
+        internal float distance;
 
         public static implicit operator bool(RaycastHit2D hit) { return hit.collider != null; }
     }
@@ -58,7 +58,7 @@ namespace UnityEngine
     {
         static Dictionary<string, int> layers = new Dictionary<string, int> { { "Default", 0 } };
 
-        public int value;
+        int value;
 
         public static implicit operator int(LayerMask mask) { return mask.value; }
         public static implicit operator LayerMask(int value) { return new LayerMask { value = value }; }
@@ -230,7 +230,7 @@ namespace UnityEngine
                 }
                 float? t = Cast(c, origin, direction, distance, grow);
                 if (t != null) {
-                    hits.Add(new RaycastHit2D { collider = c, distance = t.Value, point = origin + direction * t.Value });
+                    hits.Add(new RaycastHit2D { collider = c, distance = t.Value });
                 }
             }
             return hits.OrderBy(h => h.distance).ToList();

@@ -32,7 +32,6 @@ namespace UnityEngine
 
         public override bool Equals(object other) { return other is Vector2 v && this == v; }
         public override int GetHashCode() { return x.GetHashCode() ^ y.GetHashCode(); }
-        public override string ToString() { return "(" + x + ", " + y + ")"; }
 
         public static Vector2 Lerp(Vector2 a, Vector2 b, float t)
         {
@@ -71,7 +70,6 @@ namespace UnityEngine
 
         public override bool Equals(object other) { return other is Vector3 v && this == v; }
         public override int GetHashCode() { return x.GetHashCode() ^ y.GetHashCode() ^ z.GetHashCode(); }
-        public override string ToString() { return "(" + x + ", " + y + ", " + z + ")"; }
 
         public static Vector3 Lerp(Vector3 a, Vector3 b, float t)
         {
@@ -80,19 +78,18 @@ namespace UnityEngine
         }
     }
 
+    // No rotation is shown or simulated, so a rotation holds nothing.
     public struct Quaternion
     {
-        internal float eulerZ;
-
         public static Quaternion identity { get { return new Quaternion(); } }
 
-        public static Quaternion Euler(float x, float y, float z) { return new Quaternion { eulerZ = z }; }
+        public static Quaternion Euler(float x, float y, float z) { return new Quaternion(); }
     }
 
     public struct Rect
     {
-        public float x;
-        public float y;
+        float x;
+        float y;
         public float width;
         public float height;
 
