@@ -116,7 +116,6 @@ public static class Scenes
     {
         var health = go.AddComponent<Health>();
         health.maxHealth = maxHealth;
-        health.health = maxHealth;
         return health;
     }
 
@@ -213,6 +212,7 @@ public static class Scenes
         player.AddComponent<Collector>();
 
         var shake = Make("ScreenShake", 8, 5.5f, camera.transform);
+        shake.transform.position = camera.transform.position;
         shake.AddComponent<ScreenShakeEffect>();
 
         // R0: pickups and a training enemy.
@@ -251,16 +251,19 @@ public static class Scenes
         Set(teleport, "destPosition", new Vector2(68, 16.5f));
         Set(teleport, "destCameraPosition", new Vector2(72, 16.5f));
 
-        // R3: three blade traps in the corners, each with its partner along x and along y.
+        // R3: a blade trap in each corner, with the trap in its row along x and the trap in its column along y.
         var topLeft = BladeTrap(33.5f, 9.5f, true, true);
         var topRight = BladeTrap(46.5f, 9.5f, false, true);
         var bottomLeft = BladeTrap(33.5f, 1.5f, true, false);
+        var bottomRight = BladeTrap(46.5f, 1.5f, false, false);
         topLeft.xBladeTrap = topRight.gameObject;
         topLeft.yBladeTrap = bottomLeft.gameObject;
         topRight.xBladeTrap = topLeft.gameObject;
-        topRight.yBladeTrap = bottomLeft.gameObject;
-        bottomLeft.xBladeTrap = topRight.gameObject;
+        topRight.yBladeTrap = bottomRight.gameObject;
+        bottomLeft.xBladeTrap = bottomRight.gameObject;
         bottomLeft.yBladeTrap = topLeft.gameObject;
+        bottomRight.xBladeTrap = bottomLeft.gameObject;
+        bottomRight.yBladeTrap = topRight.gameObject;
         Transitions(40, 10.75f, 40, 11.25f, 'u', 'd', false);
 
         // R4: the door to R5 stays locked until the enemies under the room are dead.
@@ -278,7 +281,7 @@ public static class Scenes
         Set(block.AddComponent<PushObject>(), "doorToTrigger", secretDoor.gameObject);
         Transitions(63.75f, 16.5f, 64.25f, 16.5f, 'r', 'l', true);
 
-        // R6: Aquamentus paces between x 75 and 76.5 and fires at the player.
+        // R6: Aquamentus paces around x 75 to 76.5 and fires at the player.
         var boss = Show(Make("Aquamentus", 76, 16.5f, null, "Enemy", "Enemy"), "aquamentus");
         boss.AddComponent<Rigidbody2D>();
         Box(boss, 1.5f, 1.5f);
@@ -308,7 +311,6 @@ public static class Scenes
         counts.rupeeText = Label("RupeeCount", 0, 2, counts.transform, "");
         counts.keyText = Label("KeyCount", 0, 1, counts.transform, "");
         counts.orbText = Label("BombCount", 0, 0, counts.transform, "");
-        counts.bombText = counts.orbText;
         Hearts(panel.transform, health, 3);
         var weaponBox = Make("WeaponBox", 4, 0, panel.transform).AddComponent<WeaponDisplayer>();
         Label("LabelB", 4, 1, weaponBox.transform, "B");

@@ -170,5 +170,16 @@ public class EnemyTests
         Play.Run(200);
         Assert.Equal(new Vector3(46.5f, 9.5f, 0), traps[1].transform.position);
         Assert.False(traps[1].isMovingInX);
+
+        Play.Teleport("Player", 46.5f, 5.5f);
+        Play.Run(2);
+        Play.Teleport("Player", 40, 5.5f);
+        Play.Run(100);
+        Assert.True(traps[1].returningHome && traps[3].returningHome);
+        Assert.True(traps[1].transform.position.y - traps[3].transform.position.y < 1.5f);
+        Play.Run(210);
+        Assert.Equal(new Vector3(46.5f, 9.5f, 0), traps[1].transform.position);
+        Assert.Equal(new Vector3(46.5f, 1.5f, 0), traps[3].transform.position);
+        Assert.False(traps[3].isMovingInY);
     }
 }

@@ -92,6 +92,7 @@ public class PickupAndHealthTests
         Play.Load("Dungeon");
         Play.Run(1);
         Transform shake = Play.Find("ScreenShake").transform;
+        Assert.Equal(Vector3.zero, shake.localPosition);
         ScreenShakeEffect.Shake(0.5f, 0.3f);
         Play.Run(10);
         Assert.Equal(0.3f, shake.localPosition.magnitude, 3);
