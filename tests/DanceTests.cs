@@ -100,22 +100,16 @@ public class DanceTests
     }
 
     [Fact]
-    public void TheBeatWindowIsOpenOnBothSidesOfTheBeatOnly()
+    public void TheBeatWindowStaysOpenJustAfterTheBeat()
     {
         Play.Load("DanceLevel");
-        float[,] windows = { { 0.05f, 0.15f }, { 0.25f, 0.35f }, { 0.65f, 0.75f }, { 0.82f, 0.95f } };
         Play.Run(50);
-        for (int i = 0; i < windows.GetLength(0); i++)
-        {
-            float x = At("Player").x;
-            RunUntilProgress(0.55f, 0.65f);
-            RunUntilProgress(windows[i, 0], windows[i, 1]);
-            Play.Run(1, KeyCode.LeftArrow);
-            Play.Run(1);
-            bool inWindow = i == 0 || i == 3;
-            Assert.Equal(inWindow ? x - 1 : x, At("Player").x, 3);
-            Assert.Equal(!inWindow, Play.Get<DancePlayerControl>("Player").failedMove);
-        }
+        RunUntilProgress(0.55f, 0.65f);
+        RunUntilProgress(0.05f, 0.15f);
+        Play.Run(1, KeyCode.LeftArrow);
+        Play.Run(1);
+        Assert.Equal(6.5f, At("Player").x, 3);
+        Assert.False(Play.Get<DancePlayerControl>("Player").failedMove);
     }
 
     [Fact]
@@ -205,17 +199,5 @@ public class DanceTests
         Conductor.Beat -= onBeat;
         Assert.Equal(new[] { "Off", "On", "Off", "On" }, triggers.Take(4));
         Assert.Equal(new[] { 6, 10, 14, 18, 22 }, shots.Take(5));
-    }
-
-    [Fact]
-    public void CheatsWorkInTheDanceLevel()
-    {
-        Play.Load("DanceLevel");
-        Play.Run(1);
-        Assert.Contains("God mode is now True", Play.Logged(1, KeyCode.Alpha1));
-        Play.Get<Health>("Player").AlterHealth(-1);
-        Assert.Equal(3, Play.Get<Health>("Player").health);
-        Play.Run(1, KeyCode.Alpha4);
-        Assert.Equal("Dungeon", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
     }
 }

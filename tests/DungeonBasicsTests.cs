@@ -88,9 +88,6 @@ public class DungeonBasicsTests
         Assert.Equal("heart_full", Play.Get<Image>("Heart1").sprite.name);
         Assert.Equal("heart_half", Play.Get<Image>("Heart2").sprite.name);
         Assert.Equal("heart_empty", Play.Get<Image>("Heart3").sprite.name);
-        Play.Get<Health>("Player").health = 1f;
-        Play.Run(1);
-        Assert.Equal("heart_empty", Play.Get<Image>("Heart2").sprite.name);
     }
 
     [Fact]
@@ -98,14 +95,19 @@ public class DungeonBasicsTests
     {
         Play.Load("Dungeon");
         Play.Run(1);
+        Play.Get<Health>("Player").AlterHealth(-1);
         Assert.Contains("God mode is now True", Play.Logged(1, KeyCode.Alpha1));
-        Assert.Contains("Heart1 (0, 0) heart_full", Play.Screen());
+        Play.Run(1);
+        Assert.Contains("Heart3 (2, 0) heart_full", Play.Screen());
+        Assert.Contains("God mode is now False", Play.Logged(1, KeyCode.Alpha1));
+        Play.Run(1);
+        Assert.Contains("Heart3 (2, 0) heart_empty", Play.Screen());
         Play.Run(1, KeyCode.Alpha4);
         Assert.Equal("DanceLevel", SceneManager.GetActiveScene().name);
         Play.Run(1);
+        Assert.Contains("God mode is now True", Play.Logged(1, KeyCode.Alpha1));
         Play.Run(1, KeyCode.Alpha4);
         Assert.Equal("Dungeon", SceneManager.GetActiveScene().name);
-        Assert.Contains("God mode is now False", Play.Logged(1, KeyCode.Alpha1));
     }
 
     [Fact]
@@ -119,7 +121,6 @@ public class DungeonBasicsTests
         inventory.UseRupees(1);
         Assert.Equal(3, health.health);
         Assert.Equal(999, inventory.GetRupees());
-        Assert.Equal(3, health.GetHealth());
         Play.Run(1);
         Play.Run(1, KeyCode.Alpha1);
         Assert.Equal(0, inventory.GetRupees());

@@ -102,10 +102,11 @@ public class EnemyTests
     {
         Ready();
         string log = "";
-        while (!log.Contains("Firing"))
+        for (int i = 0; i < 200 && !log.Contains("Firing"); i++)
         {
             log = Play.Logged(1);
         }
+        Assert.Contains("Firing", log);
         var shots = All("fireball").Where(f => Vector2.Distance(f.transform.position, At("Spitter")) < 0.5f).ToList();
         Assert.Equal(3, shots.Count);
         Assert.All(shots, s => Assert.True(s.GetComponent<Rigidbody2D>().velocity.x < 0));

@@ -67,10 +67,14 @@ public class PickupAndHealthTests
     public void ADeadEnemyDiesThrowsItsEffectsAndADeadPlayerReloadsTheDungeon()
     {
         Play.Load("Dungeon");
-        Play.Run(1);
+        Play.Run(60);
+        Play.Teleport("Player", 10.5f, 3);
         Play.Get<Health>("Brute").AlterHealth(-3);
         Assert.Contains("Brute (12, 3) brute Die", Play.Screen());
-        Play.Run(26);
+        Play.Run(20, KeyCode.RightArrow);
+        Assert.NotNull(Play.Find("Brute"));
+        Assert.True(Play.Find("Player").transform.position.x > 12);
+        Play.Run(6);
         Assert.Null(Play.Find("Brute"));
         Assert.Equal(4, Object.FindObjectsOfType<SpriteRenderer>().Count(r => r.name == "poof"));
         Play.Run(20);

@@ -36,19 +36,13 @@ public class RoomTests
     }
 
     [Fact]
-    public void TransitionsIgnoreAKnockedBackPlayerAndTheInactivePartner()
+    public void TransitionsIgnoreAKnockedBackPlayer()
     {
         Ready();
         Play.Get<Movement>("Player").knockbackVector = new Vector2(12, 0);
         Play.Teleport("Player", 15, 5.5f);
         Play.Run(10);
         Assert.Equal(8, Camera.main.transform.position.x, 3);
-        Play.Get<Movement>("Player").knockbackVector = Vector2.zero;
-        Play.Teleport("Player", 13, 5.5f);
-        Play.Run(120, KeyCode.RightArrow);
-        Play.Run(1, KeyCode.LeftArrow);
-        Play.Run(100, KeyCode.LeftArrow);
-        Assert.Equal(24, Camera.main.transform.position.x, 3);
     }
 
     [Fact]

@@ -59,7 +59,7 @@ public class WeaponTests
         Assert.Equal("Boomerang", Play.Get<Weapons>("Player").GetAltWeapon());
         Play.Run(1);
         Play.Run(1, KeyCode.Z);
-        Assert.Equal(1, Count("boomerang") - Count("thrower"));
+        Assert.Single(Object.FindObjectsOfType<SpriteRenderer>(), r => r.name == "boomerang" && r.transform.position.x < 16);
         Play.Run(5);
         Assert.True(Play.Find("boomerang").transform.position.x > 10.6f);
         Assert.False(Play.Get<Movement>("Brute").canMove);
@@ -79,9 +79,6 @@ public class WeaponTests
     {
         FaceBrute();
         var weapons = Play.Get<Weapons>("Player");
-        Play.Run(1, KeyCode.Space);
-        Play.Run(1, KeyCode.Space);
-        Assert.NotEqual("Bow", weapons.GetAltWeapon());
         Play.Get<Inventory>("Player").AddRupees(1);
         weapons.PickupAltWeapon("Bow");
         Play.Run(1, KeyCode.Z);

@@ -1,5 +1,4 @@
 // Stands in for the Unity engine: camera, rendering, animation, audio and UI components.
-using System.Collections.Generic;
 using System.Linq;
 
 namespace UnityEngine
@@ -41,18 +40,17 @@ namespace UnityEngine
 
     public class Animator : Behaviour
     {
-        Dictionary<string, object> parameters = new Dictionary<string, object>();
         internal string lastTrigger;
 
         public void SetTrigger(string name) { lastTrigger = name; }
-        public void SetFloat(string name, float value) { parameters[name] = value; }
-        public void SetBool(string name, bool value) { parameters[name] = value; }
+        public void SetFloat(string name, float value) { }
+        public void SetBool(string name, bool value) { }
     }
 
     // A silent clip: only its length is kept.
     public class AudioClip : Object
     {
-        public float length { get; private set; }
+        internal float length { get; private set; }
 
         public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
         {

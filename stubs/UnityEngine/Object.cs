@@ -26,8 +26,6 @@ namespace UnityEngine
 
         public static bool operator !=(Object a, Object b) { return !(a == b); }
 
-        public static implicit operator bool(Object o) { return !(o is null) && !o.destroyed; }
-
         public override bool Equals(object other) { return other is Object o ? this == o : other == null && destroyed; }
 
         public override int GetHashCode() { return base.GetHashCode(); }
@@ -143,7 +141,7 @@ namespace UnityEngine
             return Engine.objects.FirstOrDefault(o => o.name == name && o.activeInHierarchy);
         }
 
-        public bool activeInHierarchy
+        internal bool activeInHierarchy
         {
             get { return active && !destroyed && (transform.parentTransform == null || transform.parentTransform.gameObject.activeInHierarchy); }
         }
@@ -196,8 +194,6 @@ namespace UnityEngine
 
         public T GetComponent<T>() { return components.OfType<T>().FirstOrDefault(); }
 
-        public T GetComponentInChildren<T>() { return GetComponentsInChildren<T>().FirstOrDefault(); }
-
         public T[] GetComponentsInChildren<T>()
         {
             var list = components.OfType<T>().ToList();
@@ -220,7 +216,7 @@ namespace UnityEngine
 
         public bool CompareTag(string otherTag) { return owner.tag == otherTag; }
         public T GetComponent<T>() { return owner.GetComponent<T>(); }
-        public T GetComponentInChildren<T>() { return owner.GetComponentInChildren<T>(); }
+        public T GetComponentInChildren<T>() { return owner.GetComponentsInChildren<T>().FirstOrDefault(); }
         public T[] GetComponentsInChildren<T>() { return owner.GetComponentsInChildren<T>(); }
     }
 

@@ -7,11 +7,10 @@ namespace UnityEngine
 {
     public class Collider2D : Behaviour
     {
-        public Vector2 offset;
         public bool isTrigger;
 
         internal virtual Vector2 halfSize { get { return Vector2.zero; } }
-        internal Vector2 center { get { return (Vector2)transform.position + offset; } }
+        internal Vector2 center { get { return (Vector2)transform.position; } }
         internal Vector2 min { get { return center - halfSize; } }
         internal Vector2 max { get { return center + halfSize; } }
     }
@@ -92,7 +91,7 @@ namespace UnityEngine
 
         static List<Collider2D> Colliders()
         {
-            return Engine.components.OfType<Collider2D>().Where(c => c.isActiveAndEnabled).ToList();
+            return Engine.components.OfType<Collider2D>().Where(c => c.isActiveAndEnabled && c.GetComponent<Rigidbody2D>()?.simulated != false).ToList();
         }
 
         static bool HasBody(Collider2D c)
@@ -195,7 +194,8 @@ namespace UnityEngine
             return move;
         }
 
-        // Distance along the ray to a box grown by grow, 0 when the origin is inside it; null on a miss.
+        // Distance along the ray to a box grown by grow, 0 when the origin is inside the grown box only;
+        // null on a miss or when the origin is inside the box itself.
         static float? Cast(Collider2D c, Vector2 origin, Vector2 direction, float distance, Vector2 grow)
         {
             Vector2 min = c.min, max = c.max;

@@ -91,7 +91,7 @@ namespace UnityEngine
         float x;
         float y;
         public float width;
-        public float height;
+        internal float height;
 
         public Rect(float x, float y, float width, float height)
         {
