@@ -5,11 +5,6 @@ using Xunit;
 
 public class DanceTests
 {
-    static Vector3 At(string name)
-    {
-        return Play.Find(name).transform.position;
-    }
-
     // Steps until the conductor's progress through the beat lies between from and to.
     static void RunUntilProgress(float from, float to)
     {
@@ -80,21 +75,21 @@ public class DanceTests
         Play.Load("DanceLevel");
         RunUntilProgress(0.85f, 1);
         Play.Run(1, KeyCode.RightArrow);
-        Assert.Equal(8.5f, At("Player").x, 3);
+        Assert.Equal(8.5f, Play.At("Player").x, 3);
         Play.Run(1);
         Play.Run(1, KeyCode.RightArrow);
-        Assert.Equal(8.5f, At("Player").x, 3);
+        Assert.Equal(8.5f, Play.At("Player").x, 3);
         RunUntilProgress(0.6f, 0.7f);
         Play.Run(1, KeyCode.UpArrow);
-        Assert.Equal(5.5f, At("Player").y, 3);
+        Assert.Equal(5.5f, Play.At("Player").y, 3);
         Play.Run(1);
         Assert.Contains("MissText (0, -1) \"MISS\"", Play.Screen());
         RunUntilProgress(0, 0.15f);
         Play.Run(1, KeyCode.UpArrow);
-        Assert.Equal(5.5f, At("Player").y, 3);
+        Assert.Equal(5.5f, Play.At("Player").y, 3);
         BeforeBeat();
         Play.Run(1, KeyCode.UpArrow);
-        Assert.Equal(6.5f, At("Player").y, 3);
+        Assert.Equal(6.5f, Play.At("Player").y, 3);
         Play.Run(1);
         Assert.Contains("MissText (0, -1) \"\"", Play.Screen());
     }
@@ -108,7 +103,7 @@ public class DanceTests
         RunUntilProgress(0.05f, 0.15f);
         Play.Run(1, KeyCode.LeftArrow);
         Play.Run(1);
-        Assert.Equal(6.5f, At("Player").x, 3);
+        Assert.Equal(6.5f, Play.At("Player").x, 3);
         Assert.False(Play.Get<DancePlayerControl>("Player").failedMove);
     }
 
@@ -119,7 +114,7 @@ public class DanceTests
         Play.Teleport("Player", 1.5f, 5.5f);
         RunUntilProgress(0.85f, 1);
         Play.Run(1, KeyCode.LeftArrow);
-        Assert.Equal(1.5f, At("Player").x, 3);
+        Assert.Equal(1.5f, Play.At("Player").x, 3);
         var skeleton = Object.FindObjectsOfType<DanceEnemyControl>()[0];
         skeleton.enabled = false;
         skeleton.transform.position = new Vector3(1.5f, 6.5f, 0);
@@ -129,7 +124,7 @@ public class DanceTests
             Play.Run(1, KeyCode.UpArrow);
             Assert.Equal(1 - i, skeleton.GetComponent<Health>().health);
         }
-        Assert.Equal(5.5f, At("Player").y, 3);
+        Assert.Equal(5.5f, Play.At("Player").y, 3);
         Play.Run(26);
         Assert.True(skeleton == null);
     }

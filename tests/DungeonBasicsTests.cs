@@ -5,50 +5,42 @@ using Xunit;
 
 public class DungeonBasicsTests
 {
-    static Vector3 PlayerAt()
-    {
-        return Play.Find("Player").transform.position;
-    }
-
     [Fact]
     public void PlayerWalksAtItsSpeedAndStopsAtWalls()
     {
-        Play.Load("Dungeon");
-        Play.Run(60);
+        Play.LoadDungeon();
         Play.Run(25, KeyCode.RightArrow);
         Play.Run(1);
-        Assert.Equal(8 + 5 * 0.5f, PlayerAt().x, 2);
-        Assert.Equal(3, PlayerAt().y, 3);
+        Assert.Equal(8 + 5 * 0.5f, Play.At("Player").x, 2);
+        Assert.Equal(3, Play.At("Player").y, 3);
         Play.Run(150, KeyCode.A);
-        Assert.Equal(1.4f, PlayerAt().x, 2);
+        Assert.Equal(1.4f, Play.At("Player").x, 2);
     }
 
     [Fact]
     public void VerticalInputWinsOverHorizontal()
     {
-        Play.Load("Dungeon");
-        Play.Run(60);
+        Play.LoadDungeon();
         Play.Run(10, KeyCode.UpArrow, KeyCode.RightArrow);
-        Assert.Equal(8, PlayerAt().x, 3);
-        Assert.True(PlayerAt().y > 3.5f);
+        Assert.Equal(8, Play.At("Player").x, 3);
+        Assert.True(Play.At("Player").y > 3.5f);
     }
 
     [Fact]
     public void GridMoveSnapsTheCrossAxisToHalfUnits()
     {
-        Play.Load("Dungeon");
-        Play.Run(60);
+        Play.LoadDungeon();
         float[,] cases = { { 6.1f, 6 }, { 6.3f, 6.5f }, { 6.8f, 7 } };
         for (int i = 0; i < cases.GetLength(0); i++)
         {
             Play.Teleport("Player", cases[i, 0], 3);
             Play.Run(3, KeyCode.W);
-            Assert.Equal(cases[i, 1], PlayerAt().x, 3);
+            Assert.Equal(cases[i, 1], Play.At("Player").x, 3);
             Play.Run(2);
         }
         Play.Teleport("Player", 6, 3.3f);
         Play.Run(3, KeyCode.D);
-        Assert.Equal(3.5f, PlayerAt().y, 3);
+        Assert.Equal(3.5f, Play.At("Player").y, 3);
     }
 
     [Fact]
@@ -56,7 +48,7 @@ public class DungeonBasicsTests
     {
         Play.Load("Dungeon");
         Play.Run(5, KeyCode.RightArrow);
-        Assert.Equal(8, PlayerAt().x, 3);
+        Assert.Equal(8, Play.At("Player").x, 3);
         Assert.NotNull(Play.Find("Banner"));
         Play.Run(55);
         Assert.Null(Play.Find("Banner"));

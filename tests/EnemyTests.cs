@@ -5,17 +5,6 @@ using Xunit;
 
 public class EnemyTests
 {
-    static Vector3 At(string name)
-    {
-        return Play.Find(name).transform.position;
-    }
-
-    static void Ready()
-    {
-        Play.Load("Dungeon");
-        Play.Run(60);
-    }
-
     static List<GameObject> All(string name)
     {
         return Object.FindObjectsOfType<SpriteRenderer>().Where(r => r.name == name).Select(r => r.gameObject).ToList();
@@ -24,7 +13,7 @@ public class EnemyTests
     [Fact]
     public void WanderingEnemiesWalkRestTurnAtWallsAndHurtOnContact()
     {
-        Ready();
+        Play.LoadDungeon();
         var walker = Play.Find("Walker");
         var positions = new List<Vector3>();
         for (int i = 0; i < 100; i++)
@@ -42,7 +31,7 @@ public class EnemyTests
         Play.Run(30);
         Assert.NotEqual(Vector2.left, movement.GetFacing());
 
-        Play.Teleport("Player", At("Walker").x + 0.8f, At("Walker").y);
+        Play.Teleport("Player", Play.At("Walker").x + 0.8f, Play.At("Walker").y);
         Play.Run(2);
         Assert.Equal(2.5f, Play.Get<Health>("Player").health);
     }
@@ -50,7 +39,7 @@ public class EnemyTests
     [Fact]
     public void EnemyFacingSnapsToFourDirectionsOrEightWithAngles()
     {
-        Ready();
+        Play.LoadDungeon();
         var control = Play.Get<EnemyControl>("Walker");
         control.moveDurationMin = control.moveDurationMax = control.restDurationMin = control.restDurationMax = 0.01f;
         foreach (bool angles in new[] { false, true })
@@ -72,7 +61,7 @@ public class EnemyTests
     [Fact]
     public void TheBoomerangEnemyThrowsEveryThreeSecondsForHalfAHeartWithoutStun()
     {
-        Ready();
+        Play.LoadDungeon();
         var throws = new List<float>();
         bool hit = false;
         for (int i = 0; i < 400; i++)
@@ -100,14 +89,14 @@ public class EnemyTests
     [Fact]
     public void TheFireballEnemyFiresThreeShotsToTheLeft()
     {
-        Ready();
+        Play.LoadDungeon();
         string log = "";
         for (int i = 0; i < 200 && !log.Contains("Firing"); i++)
         {
             log = Play.Logged(1);
         }
         Assert.Contains("Firing", log);
-        var shots = All("fireball").Where(f => Vector2.Distance(f.transform.position, At("Spitter")) < 0.5f).ToList();
+        var shots = All("fireball").Where(f => Vector2.Distance(f.transform.position, Play.At("Spitter")) < 0.5f).ToList();
         Assert.Equal(3, shots.Count);
         Assert.All(shots, s => Assert.True(s.GetComponent<Rigidbody2D>().velocity.x < 0));
         Assert.Equal(3, shots.Select(s => s.GetComponent<Rigidbody2D>().velocity.y).Distinct().Count());
@@ -117,31 +106,31 @@ public class EnemyTests
     [Fact]
     public void TheWallmasterLungesWhenThePlayerComesNearAndGoesHome()
     {
-        Ready();
+        Play.LoadDungeon();
         Play.Run(50);
-        Assert.Equal(new Vector3(3, 19, 0), At("Wallmaster"));
+        Assert.Equal(new Vector3(3, 19, 0), Play.At("Wallmaster"));
         Play.Teleport("Player", 3, 16);
         Play.Run(50);
-        Assert.Equal(18, At("Wallmaster").y, 1);
+        Assert.Equal(18, Play.At("Wallmaster").y, 1);
         Play.Teleport("Player", 13, 15.5f);
         Play.Run(190);
-        Assert.True(At("Wallmaster").x > 5.5f);
+        Assert.True(Play.At("Wallmaster").x > 5.5f);
         Play.Run(120);
-        Assert.Equal(new Vector3(3, 19, 0), At("Wallmaster"));
+        Assert.Equal(new Vector3(3, 19, 0), Play.At("Wallmaster"));
     }
 
     [Fact]
     public void AquamentusPacesInItsBandAndItsFireballsAimAtThePlayer()
     {
-        Ready();
+        Play.LoadDungeon();
         Play.Teleport("Player", 68, 16.5f);
         var xs = new List<float>();
         bool aimed = false;
         for (int i = 0; i < 400; i++)
         {
             Play.Run(1);
-            xs.Add(At("Aquamentus").x);
-            var shots = All("fireball").Where(f => Vector2.Distance(f.transform.position, At("Aquamentus")) < 0.1f).ToList();
+            xs.Add(Play.At("Aquamentus").x);
+            var shots = All("fireball").Where(f => Vector2.Distance(f.transform.position, Play.At("Aquamentus")) < 0.1f).ToList();
             if (shots.Count == 3)
             {
                 var direct = shots[0].GetComponent<Rigidbody2D>().velocity;
@@ -158,7 +147,7 @@ public class EnemyTests
     [Fact]
     public void ABladeTrapSlidesAtThePlayerHurtsAndReturns()
     {
-        Ready();
+        Play.LoadDungeon();
         var traps = Object.FindObjectsOfType<BladeTrap>();
         Play.Teleport("Player", 40, 9.5f);
         Play.Run(20);

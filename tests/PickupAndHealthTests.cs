@@ -8,8 +8,7 @@ public class PickupAndHealthTests
     [Fact]
     public void PickupsRaiseCountsHealAddTheBowAndDisappear()
     {
-        Play.Load("Dungeon");
-        Play.Run(60);
+        Play.LoadDungeon();
         Play.Get<Health>("Player").health = 2;
         Play.Run(50, KeyCode.UpArrow);
         Play.Run(70, KeyCode.LeftArrow);
@@ -44,14 +43,13 @@ public class PickupAndHealthTests
     [Fact]
     public void AHurtPlayerIsKnockedBackAndInvincibleForHalfASecond()
     {
-        Play.Load("Dungeon");
-        Play.Run(60);
+        Play.LoadDungeon();
         var health = Play.Get<Health>("Player");
         health.AlterHealth(-1, new Vector2(7, 3), 0.2f);
         health.AlterHealth(-1, new Vector2(7, 3), 0.2f);
         Assert.Equal(2, health.health);
         Play.Run(10);
-        Assert.True(Play.Find("Player").transform.position.x > 9.5f);
+        Assert.True(Play.At("Player").x > 9.5f);
         Play.Run(10);
         health.AlterHealth(-1);
         Assert.Equal(2, health.health);
@@ -66,14 +64,13 @@ public class PickupAndHealthTests
     [Fact]
     public void ADeadEnemyDiesThrowsItsEffectsAndADeadPlayerReloadsTheDungeon()
     {
-        Play.Load("Dungeon");
-        Play.Run(60);
+        Play.LoadDungeon();
         Play.Teleport("Player", 10.5f, 3);
         Play.Get<Health>("Brute").AlterHealth(-3);
         Assert.Contains("Brute (12, 3) brute Die", Play.Screen());
         Play.Run(20, KeyCode.RightArrow);
         Assert.NotNull(Play.Find("Brute"));
-        Assert.True(Play.Find("Player").transform.position.x > 12);
+        Assert.True(Play.At("Player").x > 12);
         Play.Run(6);
         Assert.Null(Play.Find("Brute"));
         Assert.Equal(4, Object.FindObjectsOfType<SpriteRenderer>().Count(r => r.name == "poof"));
@@ -87,7 +84,7 @@ public class PickupAndHealthTests
         Play.Run(2);
         Assert.Equal("Dungeon", SceneManager.GetActiveScene().name);
         Assert.NotEqual(player, Play.Find("Player"));
-        Assert.Equal(3, Play.Find("Player").transform.position.y);
+        Assert.Equal(3, Play.At("Player").y);
     }
 
     [Fact]

@@ -20,6 +20,13 @@ public static class Play
         SceneManager.LoadScene(scene);
     }
 
+    // Loads the dungeon and waits out the banner that holds the player still.
+    public static void LoadDungeon()
+    {
+        Load("Dungeon");
+        Run(60);
+    }
+
     public static void Run(int frames, params KeyCode[] keys)
     {
         Input.SetHeldKeys(keys);
@@ -32,6 +39,11 @@ public static class Play
     public static GameObject Find(string name)
     {
         return GameObject.Find(name);
+    }
+
+    public static Vector3 At(string name)
+    {
+        return Find(name).transform.position;
     }
 
     public static T Get<T>(string name) where T : Component

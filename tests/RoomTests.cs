@@ -4,17 +4,6 @@ using Xunit;
 
 public class RoomTests
 {
-    static Vector3 At(string name)
-    {
-        return Play.Find(name).transform.position;
-    }
-
-    static void Ready()
-    {
-        Play.Load("Dungeon");
-        Play.Run(60);
-    }
-
     static string DoorSprite(string half)
     {
         return Play.Get<SpriteRenderer>(half).sprite.name;
@@ -23,7 +12,7 @@ public class RoomTests
     [Fact]
     public void EnteringATransitionSlidesCameraAndPlayerIntoTheNextRoom()
     {
-        Ready();
+        Play.LoadDungeon();
         Play.Teleport("Player", 13, 5.5f);
         Play.Run(30, KeyCode.RightArrow);
         Assert.True(Camera.main.transform.position.x > 8);
@@ -32,13 +21,13 @@ public class RoomTests
         Assert.Equal(24, Camera.main.transform.position.x, 3);
         Assert.True(Play.Get<Movement>("Player").canMove);
         Play.Run(10, KeyCode.RightArrow);
-        Assert.True(At("Player").x > 17);
+        Assert.True(Play.At("Player").x > 17);
     }
 
     [Fact]
     public void TransitionsIgnoreAKnockedBackPlayer()
     {
-        Ready();
+        Play.LoadDungeon();
         Play.Get<Movement>("Player").knockbackVector = new Vector2(12, 0);
         Play.Teleport("Player", 15, 5.5f);
         Play.Run(10);
@@ -48,20 +37,20 @@ public class RoomTests
     [Fact]
     public void StairsTeleportThePlayerAndTheCamera()
     {
-        Ready();
+        Play.LoadDungeon();
         Play.Teleport("Player", 13, 18);
         Play.Run(10, KeyCode.UpArrow);
-        Assert.Equal(68, At("Player").x, 3);
+        Assert.Equal(68, Play.At("Player").x, 3);
         Assert.Equal(new Vector3(72, 16.5f, -10), Camera.main.transform.position);
     }
 
     [Fact]
     public void TheKeyDoorStaysShutWithoutAKeyAndOpensWithOne()
     {
-        Ready();
+        Play.LoadDungeon();
         Play.Teleport("Player", 8, 8);
         Play.Run(30, KeyCode.UpArrow);
-        Assert.Equal(9.6f, At("Player").y, 2);
+        Assert.Equal(9.6f, Play.At("Player").y, 2);
         Assert.Equal("door_key_locked", DoorSprite("KeyDoor1"));
         Play.Run(20, KeyCode.DownArrow);
         Play.Get<Inventory>("Player").AddKeys(1);
@@ -75,7 +64,7 @@ public class RoomTests
     [Fact]
     public void TheEnemyDoorOpensOnceItsEnemiesAreDead()
     {
-        Ready();
+        Play.LoadDungeon();
         Assert.Equal("door_shut", DoorSprite("EnemyDoor1"));
         foreach (var enemy in Play.Find("EnemyRoom").GetComponentsInChildren<Health>())
         {
@@ -109,27 +98,27 @@ public class RoomTests
     [Fact]
     public void TheBlockMovesOneUnitAfterHalfASecondOfPushingAndOpensItsDoor()
     {
-        Ready();
+        Play.LoadDungeon();
         Assert.Equal("door_shut", DoorSprite("SecretDoor1"));
         Play.Teleport("Player", 54, 15);
         Play.Run(20, KeyCode.RightArrow);
-        Assert.Equal(56, At("PushableBlock").x, 3);
+        Assert.Equal(56, Play.At("PushableBlock").x, 3);
         Play.Run(20, KeyCode.RightArrow);
-        Assert.Equal(57, At("PushableBlock").x, 3);
+        Assert.Equal(57, Play.At("PushableBlock").x, 3);
         Assert.Equal("door_open", DoorSprite("SecretDoor1"));
     }
 
     [Fact]
     public void TheBlockDoesNotMoveIntoAWall()
     {
-        Ready();
+        Play.LoadDungeon();
         Play.Teleport("PushableBlock", 62, 15);
         Play.Teleport("Player", 60, 15);
         Play.Run(80, KeyCode.RightArrow);
-        Assert.Equal(62, At("PushableBlock").x, 3);
+        Assert.Equal(62, Play.At("PushableBlock").x, 3);
         Play.Teleport("PushableBlock", 56, 12.5f);
         Play.Teleport("Player", 56, 14.5f);
         Play.Run(80, KeyCode.DownArrow);
-        Assert.Equal(12.5f, At("PushableBlock").y, 3);
+        Assert.Equal(12.5f, Play.At("PushableBlock").y, 3);
     }
 }

@@ -12,8 +12,7 @@ public class WeaponTests
     // Loads the dungeon, waits out the banner and walks right to (10.5, 3), facing the Brute at (12, 3).
     static void FaceBrute()
     {
-        Play.Load("Dungeon");
-        Play.Run(60);
+        Play.LoadDungeon();
         Play.Run(25, KeyCode.RightArrow);
         Play.Run(1);
     }
@@ -25,19 +24,18 @@ public class WeaponTests
         Play.Run(1, KeyCode.X);
         Play.Run(20);
         Assert.Equal(2, Play.Get<Health>("Brute").health);
-        Assert.True(Play.Find("Brute").transform.position.x > 14);
+        Assert.True(Play.At("Brute").x > 14);
         Assert.Equal(0, Count("sword_beam"));
     }
 
     [Fact]
     public void SwordProjectileFliesOnlyAtFullHealthAndOncePerSecond()
     {
-        Play.Load("Dungeon");
-        Play.Run(60);
+        Play.LoadDungeon();
         Play.Run(1, KeyCode.X);
         Assert.Equal(1, Count("sword_beam"));
         Play.Run(2);
-        Assert.True(Play.Find("sword_beam").transform.position.y < 3);
+        Assert.True(Play.At("sword_beam").y < 3);
         Play.Run(20);
         Play.Run(1, KeyCode.X);
         Assert.Equal(0, Count("sword_beam"));
@@ -61,7 +59,7 @@ public class WeaponTests
         Play.Run(1, KeyCode.Z);
         Assert.Single(Object.FindObjectsOfType<SpriteRenderer>(), r => r.name == "boomerang" && r.transform.position.x < 16);
         Play.Run(5);
-        Assert.True(Play.Find("boomerang").transform.position.x > 10.6f);
+        Assert.True(Play.At("boomerang").x > 10.6f);
         Assert.False(Play.Get<Movement>("Brute").canMove);
         Play.Run(75);
         Assert.False(Play.Get<Weapons>("Player").boomerangIsThrown);
@@ -93,8 +91,7 @@ public class WeaponTests
     [Fact]
     public void BombExplodesAfterTwoSecondsAndHurtsThePlayerToo()
     {
-        Play.Load("Dungeon");
-        Play.Run(60);
+        Play.LoadDungeon();
         Play.Get<Inventory>("Player").AddBombs(1);
         Play.Run(1, KeyCode.Z);
         Assert.Equal(0, Play.Get<Inventory>("Player").GetBombs());
@@ -114,8 +111,7 @@ public class WeaponTests
     [Fact]
     public void BombDamageFallsOffWithDistanceInHalfPointSteps()
     {
-        Play.Load("Dungeon");
-        Play.Run(60);
+        Play.LoadDungeon();
         Play.Run(1, KeyCode.Alpha1);
         var brute = Play.Get<Health>("Brute");
         brute.maxHealth = brute.health = 20;
