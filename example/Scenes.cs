@@ -310,7 +310,7 @@ public static class Scenes
         counts.inventory = inventory;
         counts.rupeeText = Label("RupeeCount", 0, 2, counts.transform, "");
         counts.keyText = Label("KeyCount", 0, 1, counts.transform, "");
-        counts.orbText = Label("BombCount", 0, 0, counts.transform, "");
+        counts.bombText = Label("BombCount", 0, 0, counts.transform, "");
         Hearts(panel.transform, health, 3);
         var weaponBox = Make("WeaponBox", 4, 0, panel.transform).AddComponent<WeaponDisplayer>();
         Label("LabelB", 4, 1, weaponBox.transform, "B");
@@ -421,6 +421,10 @@ public static class Scenes
         Box(player, 0.8f, 0.8f);
         player.AddComponent<Animator>();
         player.AddComponent<DanceMovement>();
+        // No weapons here: Z, X and Space only spend the beat's action.
+        var weapons = player.AddComponent<Weapons>();
+        weapons.startingPrimaryWeapons = new List<string>();
+        weapons.startingAltWeapons = new List<string>();
         var control = player.AddComponent<DancePlayerControl>();
         var health = AddHealth(player, 3);
 

@@ -65,7 +65,7 @@ public class DancePlayerControl : MonoBehaviour
             )
         );
 
-        if (intendedMovement != Vector2.zero) {
+        if (intendedMovement != Vector2.zero || Input.GetKeyDown(KeyCode.Z) || Input.GetKeyDown(KeyCode.X) || Input.GetKeyDown(KeyCode.Space)) {
             // A press outside the window still spends the beat, so mashing cannot retry until the
             // next off-beat.
             if (Conductor.instance.beatProgress > (1 - beatTimingTolerance) || Conductor.instance.beatProgress < (beatTimingTolerance)) {

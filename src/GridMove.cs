@@ -26,16 +26,15 @@ public class GridMove : MonoBehaviour
 
     void AlignToXAxis() {
        // For 3.8 the remainder is 0.8 and the value becomes 4; 3.4 becomes 3.5; 3.1 becomes 3.
-       float remainder = gameObject.transform.position.x % 1;
+       // Flooring keeps negatives on the same steps, so -3.8 becomes -4.
+       float remainder = gameObject.transform.position.x - Mathf.Floor(gameObject.transform.position.x);
        float nicePosition = 0;
-       // For negatives the remainder is negative and the cast truncates toward zero, so -3.8
-       // becomes -3.
        if (remainder < 0.25) {
-          nicePosition = (int)gameObject.transform.position.x;
+          nicePosition = Mathf.Floor(gameObject.transform.position.x);
        } else if (remainder < 0.75) {
-          nicePosition = (int)gameObject.transform.position.x + 0.5f;
+          nicePosition = Mathf.Floor(gameObject.transform.position.x) + 0.5f;
        } else {
-          nicePosition = (int)gameObject.transform.position.x + 1;
+          nicePosition = Mathf.Floor(gameObject.transform.position.x) + 1;
        }
        // Z is always forced to 0.
        gameObject.transform.position = new Vector3(
@@ -46,14 +45,14 @@ public class GridMove : MonoBehaviour
     }    
 
     void AlignToYAxis() {
-       float remainder = gameObject.transform.position.y % 1;
+       float remainder = gameObject.transform.position.y - Mathf.Floor(gameObject.transform.position.y);
        float nicePosition = 0;
        if (remainder < 0.25) {
-          nicePosition = (int)gameObject.transform.position.y;
+          nicePosition = Mathf.Floor(gameObject.transform.position.y);
        } else if (remainder < 0.75) {
-          nicePosition = (int)gameObject.transform.position.y + 0.5f;
+          nicePosition = Mathf.Floor(gameObject.transform.position.y) + 0.5f;
        } else {
-          nicePosition = (int)gameObject.transform.position.y + 1;
+          nicePosition = Mathf.Floor(gameObject.transform.position.y) + 1;
        }
        gameObject.transform.position = new Vector3(
           gameObject.transform.position.x,

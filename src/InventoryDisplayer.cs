@@ -17,7 +17,6 @@ public class InventoryDisplayer : MonoBehaviour
         }
         rupeeText.text = inventory.GetRupees().ToString();
         keyText.text = inventory.GetKeys().ToString();
-        // orbText shows the bomb count, and bombText is never written here.
-        orbText.text = inventory.GetBombs().ToString();
+        bombText.text = inventory.GetBombs().ToString();
     }
 }

@@ -91,8 +91,9 @@ public class PushObject : MonoBehaviour
     }
 
     private void OnCollisionExit2D(Collision2D other) {
-        // Leaving contact resets the timer and direction, so the next push counts from its own
-        // start.
+        // The player leaving contact resets the timer and direction, so the next push counts from
+        // its own start.
+        if (!other.gameObject.CompareTag("Player")) { return; }
         firstPush = 0;
         directionPushed = Vector2.zero;
     }

@@ -172,7 +172,7 @@ public class RoomTransition : MonoBehaviour
                 CoroutineUtilities.MoveObjectOverTime(
                     Camera.main.transform,
                     Camera.main.transform.position,
-                    cameraCoordinatesToMoveTo,
+                    new Vector3(cameraCoordinatesToMoveTo.x, cameraCoordinatesToMoveTo.y, -10),
                     transitionDuration
                 )
             );

@@ -22,8 +22,8 @@ public class TextScroller : MonoBehaviour
 
     private void Update()
     {
-        // The viewport point (0 to 1) is tested against the canvas pixel rect.
-        if (canvas.pixelRect.Contains(Camera.main.WorldToViewportPoint(transform.position)) && !startedScrolling)
+        // The screen point, in pixels, is tested against the canvas pixel rect.
+        if (canvas.pixelRect.Contains(Camera.main.WorldToScreenPoint(transform.position)) && !startedScrolling)
         {
             // Set before starting so the text scrolls only once per object lifetime.
             startedScrolling = true;

@@ -92,6 +92,10 @@ public class DanceTests
         Assert.Equal(6.5f, Play.At("Player").y, 3);
         Play.Run(1);
         Assert.Contains("MissText (0, -1) \"\"", Play.Screen());
+        BeforeBeat();
+        Play.Run(1, KeyCode.Z);
+        Play.Run(1, KeyCode.UpArrow);
+        Assert.Equal(6.5f, Play.At("Player").y, 3);
     }
 
     [Fact]

@@ -30,7 +30,7 @@ public class DungeonBasicsTests
     public void GridMoveSnapsTheCrossAxisToHalfUnits()
     {
         Play.LoadDungeon();
-        float[,] cases = { { 6.1f, 6 }, { 6.3f, 6.5f }, { 6.8f, 7 } };
+        float[,] cases = { { 6.1f, 6 }, { 6.3f, 6.5f }, { 6.8f, 7 }, { -3.8f, -4 } };
         for (int i = 0; i < cases.GetLength(0); i++)
         {
             Play.Teleport("Player", cases[i, 0], 3);
@@ -68,6 +68,11 @@ public class DungeonBasicsTests
         Play.Run(1, KeyCode.Space);
         Play.Run(100);
         Assert.Equal(0, Play.Get<RectTransform>("HUD").anchoredPosition.x, 0);
+
+        Play.Load("Dungeon");
+        Play.Teleport("Intro", 24, 5.5f);
+        Play.Run(100);
+        Assert.Equal("", Play.Get<Text>("IntroText").text);
     }
 
     [Fact]

@@ -14,11 +14,12 @@ namespace UnityEngine
 
         internal float aspect { get { return 1024f / 704f; } }
 
-        public Vector3 WorldToViewportPoint(Vector3 position)
+        // In pixels of the 1024 x 704 screen, (0, 0) at the bottom left.
+        public Vector3 WorldToScreenPoint(Vector3 position)
         {
             Vector3 p = position - transform.position;
             float height = 2 * orthographicSize;
-            return new Vector3(p.x / (height * aspect) + 0.5f, p.y / height + 0.5f, p.z);
+            return new Vector3((p.x / (height * aspect) + 0.5f) * 1024, (p.y / height + 0.5f) * 704, p.z);
         }
     }
 
