@@ -12,14 +12,12 @@ namespace UnityEngine
             get { return Engine.components.OfType<Camera>().FirstOrDefault(c => c.isActiveAndEnabled && c.CompareTag("MainCamera")); }
         }
 
-        internal float aspect { get { return 1024f / 704f; } }
-
-        // In pixels of the 1024 x 704 screen, (0, 0) at the bottom left.
+        // In pixels of the 1024 x 704 screen, (0, 0) at the bottom left; the view is 2 * orthographicSize high.
         public Vector3 WorldToScreenPoint(Vector3 position)
         {
             Vector3 p = position - transform.position;
-            float height = 2 * orthographicSize;
-            return new Vector3((p.x / (height * aspect) + 0.5f) * 1024, (p.y / height + 0.5f) * 704, p.z);
+            float pixelsPerUnit = 704 / (2 * orthographicSize);
+            return new Vector3(512 + p.x * pixelsPerUnit, 352 + p.y * pixelsPerUnit, p.z);
         }
     }
 
