@@ -87,13 +87,13 @@ public class DancePlayerControl : MonoBehaviour
     }
 
     void DoPlayerWeapons() {
-        bool findingWeapons = Input.GetKey(KeyCode.Z);
-        bool findingAlt = Input.GetKey(KeyCode.X);
+        bool attacking = Input.GetKey(KeyCode.Z);
+        bool attackingAlt = Input.GetKey(KeyCode.X);
         bool changingWeapon = Input.GetKey(KeyCode.Space);
 
-        if (findingWeapons) {
+        if (attacking) {
             StartCoroutine(weapons.DoPrimaryAttack());
-        } else if (findingAlt) {
+        } else if (attackingAlt) {
             StartCoroutine(weapons.DoAltAttack());
         } else if (changingWeapon) {
             weapons.ChangeWeapon();

@@ -33,11 +33,11 @@ public class WallmasterControl : MonoBehaviour
         }
         
         LayerMask layerMask = LayerMask.GetMask("Player");
-        const float radacious = 2f;
-        const float distacious = 1f;
+        const float radius = 2f;
+        const float distance = 1f;
         // Sweeps a 2-unit-radius circle 1 unit along the facing direction, looking only for the
         // Player layer.
-        RaycastHit2D[] hits = Physics2D.CircleCastAll(transform.position, radacious, movement.GetFacing(), distacious, layerMask);
+        RaycastHit2D[] hits = Physics2D.CircleCastAll(transform.position, radius, movement.GetFacing(), distance, layerMask);
         if (hits.Length != 0 && !isDoingAttack)
         {
             isDoingAttack = true;
