@@ -94,13 +94,13 @@ public class DanceMovement : MonoBehaviour
         if (CompareTag("Player")){
             layerMask = LayerMask.GetMask("Wall", "Enemy", "FlyingEnemy");
         }
-        RaycastHit2D hit = Physics2D.BoxCast((Vector2)transform.position, new Vector2(0.5f,0.5f), 0, velocity, velocity.magnitude, layerMask);
+        RaycastHit2D hit = Physics2D.BoxCast(transform.position, new Vector2(0.5f,0.5f), 0, velocity, velocity.magnitude, layerMask);
         
         // If no collision (no hit), move to where we want to go
         // Otherwise, attack if possible
         if (hit.collider == null) {
             // Moves only when the 0.5 by 0.5 box sweep is clear.
-            rb.MovePosition((Vector2)(transform.position + (Vector3)velocity));
+            rb.MovePosition(transform.position + (Vector3)velocity);
         } else {
             // Bumping into something with Health deals 1 damage in place of the move; hitting a
             // wall just blocks the step.

@@ -16,14 +16,12 @@ public class CoroutineUtilities
         while (progress < 1.0f)
         {
             progress = (Time.time - initial_time) / duration_sec;
-            var new_pos = Vector3.Lerp(initial_pos, dest_pos, progress);
-            target.position = new_pos;
+            target.position = Vector3.Lerp(initial_pos, dest_pos, progress);
             yield return null;
         }
         // Snaps to the exact end point, since the last lerp can overshoot when progress goes past
         // 1.
         target.position = dest_pos;
-        yield break;
     }
 }
 
