@@ -91,9 +91,8 @@ public class AquamentusControl : MonoBehaviour
 
         for (int i = 0; i < 3; i++)
         {
-            GameObject tmp = Instantiate(aquamentusProjectile,
-                transform.position, Quaternion.Euler(0f, 0f, 0f));
-            objects.Add(tmp);
+            objects.Add(Instantiate(aquamentusProjectile,
+                transform.position, Quaternion.identity));
         }
 
         objects[0].GetComponent<Rigidbody2D>().velocity =

@@ -286,7 +286,7 @@ public class Weapons : MonoBehaviour
         // The return phase follows the player's current position every frame. It ends only once
         // the boomerang is within 0.2 units of the player.
         while (distanceToSelf > 0.2f) {
-            Vector2 returnDirection = (Vector2)(transform.position - projectile.transform.position).normalized;
+            Vector2 returnDirection = (transform.position - projectile.transform.position).normalized;
             distanceToSelf = Vector2.Distance(projectile.transform.position, transform.position);   
                      
             // The return speed rises from 0 to boomerangSpeed over half the duration. Lerp clamps
@@ -313,7 +313,7 @@ public class Weapons : MonoBehaviour
         if(bombProjectile != null)
         {
            // The bomb is placed at z -0.1, in front of the sprites at z 0.
-           projectile = Instantiate(bombProjectile, new Vector3(transform.position.x, transform.position.y, -0.1f), Quaternion.Euler(0, 0, 0));
+           projectile = Instantiate(bombProjectile, new Vector3(transform.position.x, transform.position.y, -0.1f), Quaternion.identity);
         }
         else
         {
@@ -340,14 +340,14 @@ public class Weapons : MonoBehaviour
             for (int i = 0; i < r; ++i)
             {
                 float angle = i * Mathf.PI * 2 / r;
-                particles.Add(Instantiate(bombParticleEffects, new Vector3(projectile.transform.position.x + Mathf.Cos(angle) * blastRadius * 0.9f + Random.Range(-0.5f, 0.5f), projectile.transform.position.y + Mathf.Sin(angle) * blastRadius * 0.9f + Random.Range(-0.5f, 0.5f), -0.1f), Quaternion.Euler(0, 0, 0)));
+                particles.Add(Instantiate(bombParticleEffects, new Vector3(projectile.transform.position.x + Mathf.Cos(angle) * blastRadius * 0.9f + Random.Range(-0.5f, 0.5f), projectile.transform.position.y + Mathf.Sin(angle) * blastRadius * 0.9f + Random.Range(-0.5f, 0.5f), -0.1f), Quaternion.identity));
             }
-            particles.Add(Instantiate(bombParticleEffects, new Vector3(projectile.transform.position.x, projectile.transform.position.y, -0.1f), Quaternion.Euler(0, 0, 0)));
-            particles.Add(Instantiate(bombParticleEffects, new Vector3(projectile.transform.position.x + Random.Range(blastRadius * -0.5f, blastRadius * 0.5f), projectile.transform.position.y + Random.Range(blastRadius * -0.25f, blastRadius * 0.25f), -0.1f), Quaternion.Euler(0, 0, 0)));
-            particles.Add(Instantiate(bombParticleEffects, new Vector3(projectile.transform.position.x + Random.Range(blastRadius * -0.25f, blastRadius * 0.25f), projectile.transform.position.y + Random.Range(blastRadius * -0.5f, blastRadius * 0.5f), -0.1f), Quaternion.Euler(0, 0, 0)));
-            particles.Add(Instantiate(bombParticleEffects, new Vector3(projectile.transform.position.x + Random.Range(blastRadius * -0.5f, blastRadius * 0.5f), projectile.transform.position.y + Random.Range(blastRadius * -0.25f, blastRadius * 0.25f), -0.1f), Quaternion.Euler(0, 0, 0)));
-            particles.Add(Instantiate(bombParticleEffects, new Vector3(projectile.transform.position.x + Random.Range(blastRadius * -0.75f, blastRadius * 0.25f), projectile.transform.position.y + Random.Range(blastRadius * -0.25f, blastRadius * 0.5f), -0.1f), Quaternion.Euler(0, 0, 0)));
-            particles.Add(Instantiate(bombParticleEffects, new Vector3(projectile.transform.position.x + Random.Range(blastRadius * -0.25f, blastRadius * 0.75f), projectile.transform.position.y + Random.Range(blastRadius * -0.75f, blastRadius * 0.25f), -0.1f), Quaternion.Euler(0, 0, 0)));
+            particles.Add(Instantiate(bombParticleEffects, new Vector3(projectile.transform.position.x, projectile.transform.position.y, -0.1f), Quaternion.identity));
+            particles.Add(Instantiate(bombParticleEffects, new Vector3(projectile.transform.position.x + Random.Range(blastRadius * -0.5f, blastRadius * 0.5f), projectile.transform.position.y + Random.Range(blastRadius * -0.25f, blastRadius * 0.25f), -0.1f), Quaternion.identity));
+            particles.Add(Instantiate(bombParticleEffects, new Vector3(projectile.transform.position.x + Random.Range(blastRadius * -0.25f, blastRadius * 0.25f), projectile.transform.position.y + Random.Range(blastRadius * -0.5f, blastRadius * 0.5f), -0.1f), Quaternion.identity));
+            particles.Add(Instantiate(bombParticleEffects, new Vector3(projectile.transform.position.x + Random.Range(blastRadius * -0.5f, blastRadius * 0.5f), projectile.transform.position.y + Random.Range(blastRadius * -0.25f, blastRadius * 0.25f), -0.1f), Quaternion.identity));
+            particles.Add(Instantiate(bombParticleEffects, new Vector3(projectile.transform.position.x + Random.Range(blastRadius * -0.75f, blastRadius * 0.25f), projectile.transform.position.y + Random.Range(blastRadius * -0.25f, blastRadius * 0.5f), -0.1f), Quaternion.identity));
+            particles.Add(Instantiate(bombParticleEffects, new Vector3(projectile.transform.position.x + Random.Range(blastRadius * -0.25f, blastRadius * 0.75f), projectile.transform.position.y + Random.Range(blastRadius * -0.75f, blastRadius * 0.25f), -0.1f), Quaternion.identity));
         }
         else
         {
@@ -403,9 +403,9 @@ public class Weapons : MonoBehaviour
     public void DoThreeWayAttack()
 	{	
 		List<GameObject>bullets = new List<GameObject>();
-		bullets.Add(Instantiate(aquamentusProjectile, transform.position, Quaternion.Euler(0, 0, 0)));
-		bullets.Add(Instantiate(aquamentusProjectile, transform.position, Quaternion.Euler(0, 0, 0)));
-		bullets.Add(Instantiate(aquamentusProjectile, transform.position, Quaternion.Euler(0, 0, 0)));
+		bullets.Add(Instantiate(aquamentusProjectile, transform.position, Quaternion.identity));
+		bullets.Add(Instantiate(aquamentusProjectile, transform.position, Quaternion.identity));
+		bullets.Add(Instantiate(aquamentusProjectile, transform.position, Quaternion.identity));
 		// The three shots all travel left: one straight, one up-left and one down-left. The
 		// diagonal ones use an unnormalised vector, so they move about 1.41 times faster.
 		bullets[0].GetComponent<Rigidbody2D>().velocity = Vector2.left * aquamentusProjectileSpeed;
